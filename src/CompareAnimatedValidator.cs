@@ -99,8 +99,7 @@ namespace ExtendedValidators
             string currentControlValue = this.GetControlValidationValue(this.ControlToValidate);
             if (currentControlValue.Trim().Length == 0)
             {
-                // Empty input returns before ChangeBackgroundColor, so this validator never tints
-                // or resets the field.
+                // Empty input returns before ChangeBackgroundColor, so the field is left as it is.
                 return true;
             }
 
@@ -132,7 +131,10 @@ namespace ExtendedValidators
                 compareCultureInvariant = this.CultureInvariantValues;
             }
 
-            return Compare(currentControlValue, false, compareToValue, compareCultureInvariant, this.Operator, this.Type);
+            bool isValid = Compare(currentControlValue, false, compareToValue, compareCultureInvariant, this.Operator, this.Type);
+            base.ChangeBackgroundColor(isValid);
+
+            return isValid;
         }
         #endregion
 

@@ -122,6 +122,7 @@ namespace ExtendedValidators.Tests
             {
                 new RequiredFieldAnimatedValidator { InvalidColor = Color.Red },
                 new RangeAnimatedValidator { InvalidColor = Color.Red, Type = ValidationDataType.Integer, MinimumValue = "18", MaximumValue = "99" },
+                new CompareAnimatedValidator { InvalidColor = Color.Red, Type = ValidationDataType.Integer, ValueToCompare = "18", Operator = ValidationCompareOperator.GreaterThanEqual },
                 new RegularExpressionAnimatedValidator { InvalidColor = Color.Red, ValidationExpression = @"\d+" },
             };
             foreach (BaseValidator validator in validators)
