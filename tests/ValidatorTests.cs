@@ -70,15 +70,19 @@ namespace ExtendedValidators.Tests
             Assert.True(this.Check(validator, "18"));
             Assert.False(this.Check(validator, "12"));
 
-            validator.ControlToCompare = this._other.ID;
-            validator.Type = ValidationDataType.String;
-            validator.Operator = ValidationCompareOperator.Equal;
-            this._other.Text = "secret";
-            Assert.True(this.Check(validator, "secret"));
-            Assert.False(this.Check(validator, "secreT"));
+            validator.ValueToCompare = "x";
+            Assert.Throws<HttpException>(() => this.Check(validator, "12"));
+            validator.Operator = ValidationCompareOperator.DataTypeCheck;
+            Assert.True(this.Check(validator, "12"));
+            Assert.False(this.Check(validator, "1x"));
 
-            validator.ControlToCompare = "INPUT";
-            Assert.Throws<HttpException>(() => this.Check(validator, "secret"));
+            CompareAnimatedValidator confirmation = this.OnPage(new CompareAnimatedValidator { ControlToCompare = this._other.ID });
+            this._other.Text = "secret";
+            Assert.True(this.Check(confirmation, "secret"));
+            Assert.False(this.Check(confirmation, "secreT"));
+
+            confirmation.ControlToCompare = "INPUT";
+            Assert.Throws<HttpException>(() => this.Check(confirmation, "secret"));
         }
 
         [Fact]

@@ -57,6 +57,10 @@ test('bubbles and tint on a bad submit, a post on a good one', async () => {
         assert.equal(await page.$eval(`#${validator}`, el => el.style.visibility), 'hidden');
     }
     assert.equal(await page.evaluate(() => window.notPosted), true);
+    await page.waitForFunction(() => [...document.querySelectorAll('#bubble_NameRequired img')].every(img => img.naturalWidth > 0));
+    for (const src of await page.$$eval('#bubble_NameRequired img', imgs => imgs.map(img => img.src))) {
+        assert.equal((await fetch(src)).headers.get('content-type'), 'image/gif');
+    }
 
     await page.click('#bubble_AgeRange img[alt=close]');
     await page.locator('#bubble_AgeRange').waitFor({ state: 'hidden' });
