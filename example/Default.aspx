@@ -9,11 +9,11 @@
         args.IsValid = int.TryParse(args.Value, out number) && number % 2 == 0;
     }
 
-    protected void Page_Load(object sender, EventArgs e)
+    // The submit button has validated the page by now.
+    protected void Page_PreRender(object sender, EventArgs e)
     {
         if (this.IsPostBack)
         {
-            this.Validate();
             this.Verdict.Text = this.IsValid ? "valid" : "invalid";
         }
     }
