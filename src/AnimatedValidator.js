@@ -44,9 +44,10 @@ function CustAV_validate(val)
 function AV_display(val, isValid)
 {
     var field = document.getElementById(val.controltovalidate);
+    var hasBubble = typeof (val.bubbleName) == "string";
     var bubble = null;
 
-    if (typeof (val.bubbleName) == "string")
+    if (hasBubble)
     {
         val.style.visibility = "hidden";
         bubble = document.getElementById(val.bubbleName);
@@ -66,7 +67,7 @@ function AV_display(val, isValid)
     {
         field.style.backgroundColor = val.invalidColor;
     }
-    if (typeof (val.bubbleName) == "string")
+    if (hasBubble)
     {
         if (bubble == null)
         {
