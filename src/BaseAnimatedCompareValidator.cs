@@ -126,14 +126,14 @@ namespace ExtendedValidators
         /// </summary>
         protected override void Render(System.Web.UI.HtmlTextWriter writer)
         {
-            // The plain span below is only written when client script is off, so the message does
-            // not appear twice next to the bubble.
+            // The plain span below is only written when client script is off, and only when the
+            // base span does not already show the message, so the message never appears twice.
             base.Render(writer);
 
             if (!EnableClientScript)
             {
                 //so it doesn't get rendered when there is client validation activated.
-                if (!IsValid)
+                if (!IsValid && (this.Display == ValidatorDisplay.None || this.Text.Length > 0))
                 {
                     writer.RenderBeginTag(HtmlTextWriterTag.Span);
                     writer.Write(this.ErrorMessage);

@@ -119,13 +119,14 @@ namespace ExtendedValidators
         protected override void Render(HtmlTextWriter writer)
         {
             // When client script is off, the message is written as a plain span instead of the
-            // bubble; with client script on, the script shows it.
+            // bubble, unless the base span already shows it (Text empty, Display not None); with
+            // client script on, the script shows it.
             base.Render(writer);
 
             if (!EnableClientScript)
             {
                 //so it doesn't get rendered when there is client validation activated.
-                if (!IsValid)
+                if (!IsValid && (this.Display == ValidatorDisplay.None || this.Text.Length > 0))
                 {
                     writer.RenderBeginTag(HtmlTextWriterTag.Span);
                     writer.Write(ErrorMessage);

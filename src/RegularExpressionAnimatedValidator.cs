@@ -12,7 +12,7 @@ namespace ExtendedValidators
     /// Passes only when the regex matches the whole trimmed-or-not input, from index 0 to the end;
     /// empty input passes.
     /// </summary>
-    [ToolboxData("<{0}:RegularExpressionValidator runat=\"server\" ErrorMessage=\"RegularExpressionValidator\"></{0}:RegularExpressionValidator>")]
+    [ToolboxData("<{0}:RegularExpressionAnimatedValidator runat=\"server\" ErrorMessage=\"RegularExpressionAnimatedValidator\"></{0}:RegularExpressionAnimatedValidator>")]
     public class RegularExpressionAnimatedValidator : BaseAnimatedValidator
     {
         #region String constants

@@ -93,6 +93,10 @@ namespace ExtendedValidators.Tests
             Assert.False(this.Check(validator, "a12"));
             Assert.True(this.Check(validator, "12"));
             Assert.Throws<HttpException>(() => validator.ValidationExpression = "(");
+
+            // The markup that a designer drops on a page names this class.
+            ToolboxDataAttribute toolbox = (ToolboxDataAttribute)System.Attribute.GetCustomAttribute(typeof(RegularExpressionAnimatedValidator), typeof(ToolboxDataAttribute));
+            Assert.StartsWith("<{0}:RegularExpressionAnimatedValidator ", toolbox.Data);
         }
 
         [Fact]
@@ -146,7 +150,7 @@ namespace ExtendedValidators.Tests
         [Fact]
         public void MessageIsAPlainSpanWithoutClientScript()
         {
-            RequiredFieldAnimatedValidator validator = this.OnPage(new RequiredFieldAnimatedValidator { ErrorMessage = "Name is required", EnableClientScript = false });
+            RequiredFieldAnimatedValidator validator = this.OnPage(new RequiredFieldAnimatedValidator { ErrorMessage = "Name is required", Text = "*", EnableClientScript = false });
             this.Check(validator, "");
 
             StringWriter html = new StringWriter();
