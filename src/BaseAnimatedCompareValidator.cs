@@ -206,8 +206,8 @@ namespace ExtendedValidators
             // FindControl runs in this validator's naming container, so the validated control must
             // sit in that same container; if it is not found, or is not a WebControl, nothing is
             // tinted.
-            WebControl WC = this.FindControl(this.ControlToValidate) as WebControl;
-            if (WC == null)
+            WebControl webControl = this.FindControl(this.ControlToValidate) as WebControl;
+            if (webControl == null)
             {
                 return;
             }
@@ -217,14 +217,14 @@ namespace ExtendedValidators
                 // Without an invalid color the field keeps its current background on failure.
                 if (_invalidColor != Color.Empty)
                 {
-                    WC.BackColor = _invalidColor;
+                    webControl.BackColor = _invalidColor;
                 }
             }
             else
             {
                 // A valid result always resets the background to white, even when no invalid color
                 // was set.
-                WC.BackColor = System.Drawing.Color.White;
+                webControl.BackColor = Color.White;
             }
         }
 

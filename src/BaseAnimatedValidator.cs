@@ -205,8 +205,8 @@ namespace ExtendedValidators
         {
             // The control is looked up in this validator's naming container; if it is missing or
             // not a WebControl, nothing is tinted.
-            WebControl WC = this.FindControl(this.ControlToValidate) as WebControl;
-            if (WC == null)
+            WebControl webControl = this.FindControl(this.ControlToValidate) as WebControl;
+            if (webControl == null)
             {
                 return;
             }
@@ -216,13 +216,13 @@ namespace ExtendedValidators
                 // Failing without an invalid color leaves the background as it was.
                 if (_invalidColor != Color.Empty)
                 {
-                    WC.BackColor = _invalidColor;
+                    webControl.BackColor = _invalidColor;
                 }
             }
             else
             {
                 // Passing always sets white, replacing any background set in markup.
-                WC.BackColor = System.Drawing.Color.White;
+                webControl.BackColor = Color.White;
 
             }
         }

@@ -144,10 +144,10 @@ namespace ExtendedValidators
         {
             get
             {
-                object obj1 = this.ViewState[CompareAnimatedValidator.ATTR_VIEWSTATE_CONTROLTOCOMPARE];
-                if (obj1 != null)
+                object value = this.ViewState[CompareAnimatedValidator.ATTR_VIEWSTATE_CONTROLTOCOMPARE];
+                if (value != null)
                 {
-                    return (string)obj1;
+                    return (string)value;
                 }
                 return string.Empty;
             }
@@ -162,10 +162,10 @@ namespace ExtendedValidators
         {
             get
             {
-                object obj1 = this.ViewState[CompareAnimatedValidator.ATTR_VIEWSTATE_OPERATOR];
-                if (obj1 != null)
+                object value = this.ViewState[CompareAnimatedValidator.ATTR_VIEWSTATE_OPERATOR];
+                if (value != null)
                 {
-                    return (ValidationCompareOperator)obj1;
+                    return (ValidationCompareOperator)value;
                 }
                 return ValidationCompareOperator.Equal;
             }
@@ -186,10 +186,10 @@ namespace ExtendedValidators
         {
             get
             {
-                object obj1 = this.ViewState[CompareAnimatedValidator.ATTR_VIEWSTATE_VALUETOCOMPARE];
-                if (obj1 != null)
+                object value = this.ViewState[CompareAnimatedValidator.ATTR_VIEWSTATE_VALUETOCOMPARE];
+                if (value != null)
                 {
-                    return (string)obj1;
+                    return (string)value;
                 }
                 return string.Empty;
             }

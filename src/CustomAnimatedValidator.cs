@@ -91,8 +91,8 @@ namespace ExtendedValidators
         /// <returns></returns>
         protected override bool EvaluateIsValid()
         {
-            bool valueControlEmpty1 = false;
-            bool IsValid = false;
+            bool valueControlEmpty = false;
+            bool isValid = false;
             string value = string.Empty;
             string controlToValidate = ControlToValidate;
             if (controlToValidate.Length > 0)
@@ -108,21 +108,21 @@ namespace ExtendedValidators
                         // if ValidateEmptyText means do not validate empty text, then only validate 
                         //the controltovalidate
                         //the RequiredFieldValidator will "catch" the empty text box
-                        valueControlEmpty1 = true;
-                        IsValid = true;
+                        valueControlEmpty = true;
+                        isValid = true;
                     }
                 }
             }
             // if the value is not empty, then validate
-            if (valueControlEmpty1 == false)
+            if (valueControlEmpty == false)
             {
-                IsValid = OnServerValidate(value);
+                isValid = OnServerValidate(value);
                 
             }
 
-            base.ChangeBackgroundColor(IsValid);
+            base.ChangeBackgroundColor(isValid);
 
-            return IsValid;
+            return isValid;
         }
 
         #endregion
@@ -157,11 +157,11 @@ namespace ExtendedValidators
         protected virtual bool OnServerValidate(string value)
         {
                 ServerValidateEventArgs e = new ServerValidateEventArgs(value, true);
-                ServerValidateEventHandler handler1 = 
+                ServerValidateEventHandler handler = 
                     (ServerValidateEventHandler)this.Events[EventServerValidate];
-                if (handler1 != null)
+                if (handler != null)
                 {
-                    handler1(this, e);
+                    handler(this, e);
                     // With several handlers attached, they share one args object, so the last
                     // handler's IsValid decides.
                     return e.IsValid;
@@ -180,10 +180,10 @@ namespace ExtendedValidators
         {
             get
             {
-                object obj1 = this.ViewState[ATTR_VIEWSTATE_CLIENTVALIDATIONFUNCTION];
-                if (obj1 != null)
+                object value = this.ViewState[ATTR_VIEWSTATE_CLIENTVALIDATIONFUNCTION];
+                if (value != null)
                 {
-                    return (string)obj1;
+                    return (string)value;
                 }
                 return string.Empty;
             }
@@ -201,11 +201,11 @@ namespace ExtendedValidators
         {
             get
             {
-                object obj1 = this.ViewState[ATTR_VIEWSTATE_VALIDATEEMPTYTEXT];
-                if (obj1 != null)
+                object value = this.ViewState[ATTR_VIEWSTATE_VALIDATEEMPTYTEXT];
+                if (value != null)
                 {
                     // Stored as a boxed bool in ViewState; unset means false.
-                    return (bool)obj1;
+                    return (bool)value;
                 }
                 return false;
             }

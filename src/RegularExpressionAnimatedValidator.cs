@@ -95,10 +95,10 @@ namespace ExtendedValidators
         {
             get
             {
-                object obj1 = this.ViewState["ValidationExpression"];
-                if (obj1 != null)
+                object value = this.ViewState["ValidationExpression"];
+                if (value != null)
                 {
-                    return (string)obj1;
+                    return (string)value;
                 }
                 return string.Empty;
             }
