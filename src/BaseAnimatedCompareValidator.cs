@@ -1,5 +1,4 @@
 using System;
-using System.Text;
 using System.Web.UI.WebControls;
 using System.ComponentModel;
 using System.Web.UI;
@@ -124,7 +123,7 @@ namespace ExtendedValidators
         /// <summary>
         /// Abstract Methods for Rendering the Control and adding Attributes
         /// </summary>
-        protected override void Render(System.Web.UI.HtmlTextWriter writer)
+        protected override void Render(HtmlTextWriter writer)
         {
             // The plain span below is only written when client script is off, and only when the
             // base span does not already show the message, so the message never appears twice.
@@ -145,11 +144,11 @@ namespace ExtendedValidators
         protected override void AddAttributesToRender(HtmlTextWriter writer)
         {
             base.AddAttributesToRender(writer);
-            if ((this.RenderUplevel == true))
+            if (this.RenderUplevel == true)
             {
                 // The client script reads these per-validator settings as expandos keyed by
                 // ClientID, so the names must match what AnimatedValidator.js expects.
-                AddExpandoAttribute(writer, this.ClientID, ExtendedValidators.BaseAnimatedCompareValidator.ATTR_CLIENTID, this.ClientID, false);
+                AddExpandoAttribute(writer, this.ClientID, ATTR_CLIENTID, this.ClientID, false);
                 AddExpandoAttribute(writer, this.ClientID, ATTR_EVALUATIONFUNCTION, ClientEvaluationFunction, false);
 
                 if (_invalidColor != Color.Empty)
@@ -243,7 +242,7 @@ namespace ExtendedValidators
             object valueObject;
             // The success flag is ignored; if conversion fails, valueObject stays null and the
             // method returns an empty string.
-            ExtendedValidators.BaseAnimatedCompareValidator.Convert(valueInString, type, true, out valueObject);
+            Convert(valueInString, type, true, out valueObject);
 
             // Dates come back as the current culture's short date, e.g. 2024-03-05 invariant
             // becomes "05.03.2024" under de-DE, so the client script can parse them the way the
@@ -254,8 +253,7 @@ namespace ExtendedValidators
             }
             else
             {
-                string valueString = System.Convert.ToString(valueObject, CultureInfo.CurrentCulture);
-                return valueString;
+                return System.Convert.ToString(valueObject, CultureInfo.CurrentCulture);
             }
         }
 

@@ -3,7 +3,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.ComponentModel;
-using System.Drawing.Design;
 
 namespace ExtendedValidators
 {
@@ -39,7 +38,7 @@ namespace ExtendedValidators
         protected override void AddAttributesToRender(HtmlTextWriter writer)
         {
             base.AddAttributesToRender(writer);
-            if ((this.RenderUplevel == true))
+            if (this.RenderUplevel == true)
             {
                 string clientID = this.ClientID;
 
@@ -80,7 +79,7 @@ namespace ExtendedValidators
             // same control, compared case-insensitively.
             if (this.ControlToCompare.Length > 0)
             {
-                this.CheckControlValidationProperty(this.ControlToCompare, CompareAnimatedValidator.ATTR_VIEWSTATE_CONTROLTOCOMPARE);
+                this.CheckControlValidationProperty(this.ControlToCompare, ATTR_VIEWSTATE_CONTROLTOCOMPARE);
                 if (base.EqualsIgnoreCase(this.ControlToValidate, this.ControlToCompare))
                 {
                     throw new HttpException("");
@@ -144,7 +143,7 @@ namespace ExtendedValidators
         {
             get
             {
-                object value = this.ViewState[CompareAnimatedValidator.ATTR_VIEWSTATE_CONTROLTOCOMPARE];
+                object value = this.ViewState[ATTR_VIEWSTATE_CONTROLTOCOMPARE];
                 if (value != null)
                 {
                     return (string)value;
@@ -153,7 +152,7 @@ namespace ExtendedValidators
             }
             set
             {
-                this.ViewState[CompareAnimatedValidator.ATTR_VIEWSTATE_CONTROLTOCOMPARE] = value;
+                this.ViewState[ATTR_VIEWSTATE_CONTROLTOCOMPARE] = value;
             }
         }
 
@@ -162,7 +161,7 @@ namespace ExtendedValidators
         {
             get
             {
-                object value = this.ViewState[CompareAnimatedValidator.ATTR_VIEWSTATE_OPERATOR];
+                object value = this.ViewState[ATTR_VIEWSTATE_OPERATOR];
                 if (value != null)
                 {
                     return (ValidationCompareOperator)value;
@@ -172,12 +171,12 @@ namespace ExtendedValidators
             set
             {
                 // Rejects values outside Equal to DataTypeCheck, the enum's whole range.
-                if (((value < ValidationCompareOperator.Equal) || (value > ValidationCompareOperator.DataTypeCheck)))
+                if (value < ValidationCompareOperator.Equal || value > ValidationCompareOperator.DataTypeCheck)
                 {
                     throw new ArgumentOutOfRangeException("value");
                 }
 
-                this.ViewState[CompareAnimatedValidator.ATTR_VIEWSTATE_OPERATOR] = value;
+                this.ViewState[ATTR_VIEWSTATE_OPERATOR] = value;
             }
         }
 
@@ -186,7 +185,7 @@ namespace ExtendedValidators
         {
             get
             {
-                object value = this.ViewState[CompareAnimatedValidator.ATTR_VIEWSTATE_VALUETOCOMPARE];
+                object value = this.ViewState[ATTR_VIEWSTATE_VALUETOCOMPARE];
                 if (value != null)
                 {
                     return (string)value;
@@ -195,7 +194,7 @@ namespace ExtendedValidators
             }
             set
             {
-                this.ViewState[CompareAnimatedValidator.ATTR_VIEWSTATE_VALUETOCOMPARE] = value;
+                this.ViewState[ATTR_VIEWSTATE_VALUETOCOMPARE] = value;
             }
         }
 

@@ -35,7 +35,7 @@ namespace ExtendedValidators
         protected override void AddAttributesToRender(HtmlTextWriter writer)
         {
             base.AddAttributesToRender(writer);
-            if ((this.RenderUplevel == true))
+            if (this.RenderUplevel == true)
             {
                 string clientID = this.ClientID;
 

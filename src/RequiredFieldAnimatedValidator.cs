@@ -54,7 +54,7 @@ namespace ExtendedValidators
         protected override void AddAttributesToRender(HtmlTextWriter writer)
         {
             base.AddAttributesToRender(writer);
-            if ((this.RenderUplevel == true))
+            if (this.RenderUplevel == true)
             {
                 AddExpandoAttribute(writer, this.ClientID, ATTR_INITIALVALUE, String.Empty, false);
             }
