@@ -101,7 +101,7 @@ namespace ExtendedValidators
         }
         #endregion
 
-        #region Construtor
+        #region Constructor
 
         /// <summary>
         /// Defaults: no tint, the embedded images for the bubble, bubble on, black text.
@@ -121,7 +121,7 @@ namespace ExtendedValidators
         #region ClientValidate Methods
 
         /// <summary>
-        /// Abstract Methods for Rendering the Control and adding Attributes
+        /// Renders the validator, and the message as a plain span when client script is off.
         /// </summary>
         protected override void Render(HtmlTextWriter writer)
         {

@@ -98,7 +98,7 @@ namespace ExtendedValidators
         }
         #endregion
             
-        #region Construtor
+        #region Constructor
 
         /// <summary>
         /// Defaults: no tint, the embedded bubble images, bubble shown, black text.

@@ -66,7 +66,7 @@ namespace ExtendedValidators
         #region Methods from BaseValidator
 
         /// <summary>
-        /// Checks whether the validation property has benn set.
+        /// Checks whether the validation property has been set.
         /// </summary>
         /// <returns>true</returns>
         protected override bool ControlPropertiesValid()

@@ -127,7 +127,7 @@ namespace ExtendedValidators
         }
 
         /// <summary>
-        /// Validating the MaximumValue and the MinumumValue to each other, to make sure that
+        /// Validating the MaximumValue and the MinimumValue to each other, to make sure that
         /// the Minimum Value is smaller than the Maximum one.
         /// </summary>
         private void ValidateValues()

@@ -9,7 +9,7 @@ using System.Web.UI.WebControls;
 namespace ExtendedValidators
 {
     /// <summary>
-    /// Passes only when the regex matches the whole trimmed-or-not input, from index 0 to the end;
+    /// Passes only when the regex matches the whole untrimmed input, from index 0 to the end;
     /// empty input passes.
     /// </summary>
     [ToolboxData("<{0}:RegularExpressionAnimatedValidator runat=\"server\" ErrorMessage=\"RegularExpressionAnimatedValidator\"></{0}:RegularExpressionAnimatedValidator>")]
